@@ -1,0 +1,33 @@
+using System;
+
+using ts_Subscriber = Interop.tsSubscriber;
+
+using Sage.AOF;
+using Sage.Data.CRE;
+
+namespace Sage.Business.CRE.SubscriberService
+{
+    [AgentInput(
+         "PublishingApplicationID,InterfaceID,ClassID,UseWith,SubscribingApplicationID,PublishingApplicationCategory,SubscribingObjectDescription",
+         "System.String" + "," + "System.String" + "," + "System.String" + "," + "System.String" + "," + "System.String" + "," + "System.String" + "," + "System.String"
+     )]
+    public class UnsubscribeAgent : Agent
+    {
+        protected override void OnActivate()
+        {
+            // Without an accounting connection in the working set nothing is removed and no error
+            // is raised.
+            if (workingSet.Contains(WorkingSetConnectionKeys.AccountingConnection))
+            {
+               AccountingConnectionInfo connectionInfo = (AccountingConnectionInfo)workingSet.GetValue(WorkingSetConnectionKeys.AccountingConnection);
+
+                // The cast requires the accounting connection to be a Pervasive connection; any
+                // other type throws here.
+                SubscriberUtils sUtil = new SubscriberUtils(((CREPervasiveConnectionInfo)connectionInfo).Database);
+                sUtil.Unsubscribe(workingSet);
+                // If Unsubscribe throws, Dispose is not reached and the connection stays open.
+                sUtil.Dispose();
+            }
+        }
+    }
+}
