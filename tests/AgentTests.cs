@@ -11,7 +11,9 @@ public class AgentTests
 {
 	private readonly string _folder = Directory.CreateTempSubdirectory().FullName;
 
-	private string[] Records => File.Exists(_folder + "/subscriptions.txt") ? File.ReadAllLines(_folder + "/subscriptions.txt") : new string[0];
+	private string[] Records => File.Exists(StoreFile) ? File.ReadAllLines(StoreFile) : new string[0];
+
+	private string StoreFile => Path.Combine(_folder, "subscriptions.txt");
 
 	// Does the host's part: the agent by name, the accounting connection when asked, the seven inputs.
 	private void Run(string agentName, bool connected, params string[] values)
