@@ -21,10 +21,15 @@ namespace Sage.Business.CRE.SubscriberService
             {
                 AccountingConnectionInfo connectionInfo = (AccountingConnectionInfo)workingSet.GetValue(WorkingSetConnectionKeys.AccountingConnection);
                 SubscriberUtils sUtil = new SubscriberUtils(((CREPervasiveConnectionInfo)connectionInfo).Database);
-                sUtil.Subscribe(workingSet);
-                // Dispose is skipped if Subscribe throws, which leaves the database connection
-                // open.
-                sUtil.Dispose();
+                try
+                {
+                    sUtil.Subscribe(workingSet);
+                }
+                finally
+                {
+                    // Dispose runs even if Subscribe throws, so the database connection is closed.
+                    sUtil.Dispose();
+                }
             }
         }
     }

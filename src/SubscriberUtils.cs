@@ -159,7 +159,7 @@ namespace Sage.Business.CRE.SubscriberService
 		public void Unsubscribe(WorkingSet workingSet)
 		{
 			// Load leaves the found record current on Subscription, which is what Delete removes.
-			if (SubscriberEntryExists(workingSet))
+			if (this.Subscription != null && SubscriberEntryExists(workingSet))
 			{
 				this.Subscription.Delete();
 			}

@@ -24,9 +24,15 @@ namespace Sage.Business.CRE.SubscriberService
                 // The cast requires the accounting connection to be a Pervasive connection; any
                 // other type throws here.
                 SubscriberUtils sUtil = new SubscriberUtils(((CREPervasiveConnectionInfo)connectionInfo).Database);
-                sUtil.Unsubscribe(workingSet);
-                // If Unsubscribe throws, Dispose is not reached and the connection stays open.
-                sUtil.Dispose();
+                try
+                {
+                    sUtil.Unsubscribe(workingSet);
+                }
+                finally
+                {
+                    // Dispose runs even if Unsubscribe throws, so the connection is closed.
+                    sUtil.Dispose();
+                }
             }
         }
     }
