@@ -13,8 +13,6 @@ using Sage.AOF;
 
 namespace Sage.Business.CRE.SubscriberService
 {
-	#region IDisposable
-
 	class SubscriberUtils : IDisposable
 	{
 		#region Working Set Keys
@@ -71,7 +69,6 @@ namespace Sage.Business.CRE.SubscriberService
 		}
 
 		#endregion
-		#region IDisposable Members
 
 		/// <summary>
 		/// The connection is opened by the constructor and closed only by Dispose.
@@ -165,6 +162,7 @@ namespace Sage.Business.CRE.SubscriberService
 			}
 		}
 
+		#region IDisposable Members
 		public void Dispose()
 		{
 			if (this._conn != null && this._conn.Connected)
@@ -174,6 +172,4 @@ namespace Sage.Business.CRE.SubscriberService
 		}
 		#endregion
 	}
-
-	#endregion
 }
